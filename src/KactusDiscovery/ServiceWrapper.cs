@@ -1,0 +1,27 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Opens the WCF channel to the application server. valueA is the server (host:port) and
+    /// valueB the service's name, so the endpoint is net.tcp://valueA/valueB.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        #region <<< Constructor >>>
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            // NetTcpBinding con sus valores por defecto: el contrato exige sesión.
+            var direccion = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            Channel = new ChannelFactory<T>(new NetTcpBinding(), direccion).CreateChannel();
+        }
+        #endregion
+
+        #region <<< Propiedades >>>
+        /// <summary>
+        /// The channel proxy; it also implements IClientChannel.
+        /// </summary>
+        public T Channel { get; private set; }
+        #endregion
+    }
+}
