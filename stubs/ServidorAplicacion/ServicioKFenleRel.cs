@@ -9,7 +9,8 @@ using KFenleRelBD.ServiceReference;
 
 namespace ServidorAplicacion
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // Mono's WCF passes a FaultException's own message to the caller only with exception details on.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class ServicioKFenleRel : IKFenleRelWCF
     {
         #region <<< Estado compartido >>>
