@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
 using KFenleRelBD;
-using KFenleRelBD.ServiceReference;
 using ServidorAplicacion;
 using Xunit;
 
@@ -22,14 +21,7 @@ namespace KFenleRelBD.Tests
 
         public KFenleRelTests()
         {
-            AbrirServidor();
-        }
-
-        private void AbrirServidor()
-        {
-            host = new ServiceHost(typeof(ServicioKFenleRel));
-            host.AddServiceEndpoint(typeof(IKFenleRelWCF), new NetTcpBinding(), "net.tcp://localhost:" + puerto + "/KFenleRel");
-            host.Open();
+            host = Program.Abrir(puerto);
         }
 
         public void Dispose()
@@ -43,7 +35,7 @@ namespace KFenleRelBD.Tests
         private void ReiniciarServidor()
         {
             host.Close();
-            AbrirServidor();
+            host = Program.Abrir(puerto);
         }
 
         private object Ingresar(string usuario)

@@ -10,14 +10,21 @@ namespace ServidorAplicacion
     {
         public static void Main(string[] args)
         {
-            var puerto = args.Length > 0 ? args[0] : "8765";
-            var direccion = "net.tcp://localhost:" + puerto + "/KFenleRel";
-            var host = new ServiceHost(typeof(ServicioKFenleRel));
-            host.AddServiceEndpoint(typeof(IKFenleRelWCF), new NetTcpBinding(), direccion);
-            host.Open();
-            Console.WriteLine("Servidor de aplicación (stand-in) escuchando en " + direccion + "; Enter para terminar.");
+            var host = Abrir(args.Length > 0 ? args[0] : "8765");
+            Console.WriteLine("Servidor de aplicación (stand-in) escuchando en " + host.Description.Endpoints[0].Address + "; Enter para terminar.");
             Console.ReadLine();
             host.Close();
+        }
+
+        /// <summary>
+        /// Opens ServicioKFenleRel at net.tcp://localhost:puerto/KFenleRel.
+        /// </summary>
+        public static ServiceHost Abrir(string puerto)
+        {
+            var host = new ServiceHost(typeof(ServicioKFenleRel));
+            host.AddServiceEndpoint(typeof(IKFenleRelWCF), new NetTcpBinding(), "net.tcp://localhost:" + puerto + "/KFenleRel");
+            host.Open();
+            return host;
         }
     }
 }
