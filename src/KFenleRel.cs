@@ -67,8 +67,10 @@ namespace KFenleRelBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            // Each call creates a new channel and replaces com. The previous channel is not closed
-            // here.
+            // Each call creates a new channel and replaces com. The previous channel, often faulted
+            // after a failure, is aborted first so its resources are released.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             var discovery = new ServiceWrapper<IKFenleRelWCF>(valueA, valueB);
             com = discovery.Channel;
         }
@@ -313,8 +315,8 @@ namespace KFenleRelBD
 
         #region <<< ProgramLogin >>>
         /// <summary>
-        /// Returns the service result. The value 1 is treated by InicializaServer as a failed login
-        /// that raises p_txtError.
+        /// Returns the service result, or 1 when the service cannot be reached. The value 1 is
+        /// treated by InicializaServer as a failed login that raises p_txtError.
         /// </summary>
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
@@ -335,18 +337,17 @@ namespace KFenleRelBD
             }
             catch (CommunicationException ex)
             {
-                // Connection and timeout failures return 0 with the message instead of throwing.
-                // InicializaServer therefore does not raise these, and the following retry call is
-                // the one that fails.
+                // Connection and timeout failures return 1, a failed login, with the message
+                // instead of throwing. InicializaServer then raises the message.
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException tx)
             {
                 p_data_out = 0;
                 p_txtError = tx.Message;
-                return 0;
+                return 1;
             }
             catch (System.Exception e)
             {
