@@ -40,8 +40,8 @@ namespace KFenleRelBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_Servidor;
+        private string g_Servicio;
 
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace KFenleRelBD
         private void InicializaServer()
         {
             // Vuelve a cargar los datos del server en caso que se halla cerrado la sesión
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Servicio);
             // Hace login en el programa para refrescar la sesión.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -62,16 +62,16 @@ namespace KFenleRelBD
         /// Both values are kept so InicializaServer can rebuild the channel after a failure. This
         /// must be called before any other method, because every call goes through com.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_Servidor = pStServidor;
+            g_Servicio = pStServicio;
 
             // Each call creates a new channel and replaces com. The previous channel, often faulted
             // after a failure, is aborted first so its resources are released.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            var discovery = new ServiceWrapper<IKFenleRelWCF>(valueA, valueB);
+            var discovery = new ServiceWrapper<IKFenleRelWCF>(pStServidor, pStServicio);
             com = discovery.Channel;
         }
 

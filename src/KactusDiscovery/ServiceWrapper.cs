@@ -3,16 +3,16 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens the WCF channel to the application server. valueA is the server (host:port) and
-    /// valueB the service's name, so the endpoint is net.tcp://valueA/valueB.
+    /// Opens the WCF channel to the application server. servidor is the server (host:port) and
+    /// servicio the service's name, so the endpoint is net.tcp://servidor/servicio.
     /// </summary>
     public class ServiceWrapper<T>
     {
         #region <<< Constructor >>>
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string servicio)
         {
             // NetTcpBinding con sus valores por defecto: el contrato exige sesión.
-            var direccion = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            var direccion = new EndpointAddress("net.tcp://" + servidor + "/" + servicio);
             Channel = new ChannelFactory<T>(new NetTcpBinding(), direccion).CreateChannel();
         }
         #endregion
