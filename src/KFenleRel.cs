@@ -71,8 +71,7 @@ namespace KFenleRelBD
             // after a failure, is aborted first so its resources are released.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            var discovery = new ServiceWrapper<IKFenleRelWCF>(pStServidor, pStServicio);
-            com = discovery.Channel;
+            com = new ServiceWrapper<IKFenleRelWCF>(pStServidor, pStServicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -325,9 +324,8 @@ namespace KFenleRelBD
                 // The input is stored before the cast and the call, so a later reconnect reuses it
                 // even if this attempt fails.
                 g_data_in = p_data_in;
-                var p = (object[])p_data_in;
                 object[] sl;
-                var result = com.ProgramLogin(p, out sl, out p_txtError);
+                var result = com.ProgramLogin((object[])p_data_in, out sl, out p_txtError);
                 p_data_out = sl;
                 return result;
             }
@@ -461,9 +459,8 @@ namespace KFenleRelBD
             {
                 // A non-array argument throws InvalidCastException inside the try and is reported
                 // through the general catch with its type name.
-                object[] ParresIN = (object[])pArrPrograma;
                 object[] sl;
-                com.BuscarPathProgramaArreglo(ParresIN, pStParams, pStTipUsua, pStCodUsua, out sl);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out sl);
                 pDataOUT = sl;
             }
             catch (FaultException ex)
@@ -490,9 +487,7 @@ namespace KFenleRelBD
         {
             try
             {
-                object[] ParresIN = (object[])pDataIN;
-                int result = com.GenerarRMT(ParresIN);
-                return result;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -518,8 +513,7 @@ namespace KFenleRelBD
         {
             try
             {
-                object[] ParresIN = (object[])pDataIN;
-                com.AsignaEmpresa(ParresIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -545,9 +539,7 @@ namespace KFenleRelBD
         {
             try
             {
-                object[] ParresIN = (object[])pDataIN;
-
-                int result = com.EjecutarSQL(ParresIN, out object[] sl, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out object[] sl, out pStError);
                 pDataOUT = sl;
                 return result;
             }
@@ -557,8 +549,6 @@ namespace KFenleRelBD
             }
             catch (CommunicationException)
             {
-                // The retry casts pDataIN again rather than reusing ParresIN, because ParresIN is
-                // scoped to the try block.
                 InicializaServer();
 
                 var result = com.EjecutarSQL((object[])pDataIN, out object[] sl, out pStError);
@@ -594,7 +584,7 @@ namespace KFenleRelBD
                 }
                 else
                 {
-                    ((ICommunicationObject)(IClientChannel)com).Close();
+                    ((IClientChannel)com).Close();
                 }
             }
         }
