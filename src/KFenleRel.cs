@@ -4,7 +4,6 @@ using System.ServiceModel;
 
 using KactusDiscovery;
 using KFenleRelBD.ServiceReference;
-using KFenleRelBD;
 
 namespace KFenleRelBD
 {
@@ -92,7 +91,7 @@ namespace KFenleRelBD
             catch (TimeoutException) { InicializaServer(); var ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData); return ret == null ? DBNull.Value : ret; }
             catch (Exception e) { throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + e.Message); }
         }
-        #region <<< AS_DataRequest >>>
+        #region <<< AS_GetRecords >>>
         /// <summary>
         /// The service contract takes Params as object[]. A scalar or DBNull is wrapped in a
         /// one-element array, for example 5 becomes {5} and DBNull becomes {""}.

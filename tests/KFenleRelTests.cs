@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
-using KFenleRelBD;
 using ServidorAplicacion;
 using Xunit;
 
@@ -48,7 +47,7 @@ namespace KFenleRelBD.Tests
         }
         #endregion
 
-        #region <<< Un test por método >>>
+        #region <<< Métodos >>>
         [Fact]
         public void SetAppserverYProgramLogin()
         {
